@@ -45,7 +45,7 @@ namespace Plugin
                     .AddAndRegisterPluginStateHandler(_subscription)
                     .RegisterScreens(assembly)
                     .RegisterServices(assembly)
-                    .Build(ContainerBuildOptions.Default)
+                    .Build(ContainerBuildOptions.None)
                     .SetContainerToLocator(Sdk.Wpf.PluginContext.SetContainer)
                     .SetReactiveLifetimeScope()
                     .CreateAllWithPrecreationAttribute()

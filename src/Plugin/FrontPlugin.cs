@@ -25,6 +25,8 @@ namespace Plugin
 
         public void Run(IContainer container, CompositeDisposable subscription)
         {
+            subscription.Add(Resto.Front.Api.PluginContext.Operations.AddButtonToPluginsMenu("Настройки Reiss",
+                x => container.Resolve<IViewService>().ShowReissConfiguration(x.vm)));
         }
 
         public void Stop(IContainer container)

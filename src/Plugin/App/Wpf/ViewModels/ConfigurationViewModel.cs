@@ -9,8 +9,9 @@ using Clients.Reiss;
 using Plugin.Sdk.Wpf;
 using Plugin.Sdk.Wpf.ViewModels;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Serilog;
+using ILogger = Serilog.ILogger;
 using Plugin.Sdk.Wpf.Views;
 using Plugin.Sdk.Services;
 using Plugin.Sdk.Wpf.Interfaces;
@@ -21,7 +22,7 @@ using Clients.Reiss.Models;
 
 namespace Plugin.App.Wpf.ViewModels
 {
-    public class ConfigurationViewModel : ReactiveObject, IRoutableViewModel, IEnableLogger
+    public partial class ConfigurationViewModel : ReactiveObject, IRoutableViewModel, IEnableLogger
     {
         private readonly ILogger _logger;
         private readonly IDialogService _dialogService;
@@ -29,12 +30,12 @@ namespace Plugin.App.Wpf.ViewModels
         private readonly Resto.Front.Api.IOperationService _operationService;
         private readonly ReissConfiguration _configuration;
 
-        [Reactive] public bool IsBusy { get; set; }
-        [Reactive] public string ServerUrl { get; set; }
-        [Reactive] public string Token { get; set; }
-        [Reactive] public ReactiveCommand<Unit, Unit> CloseCommand { get; set; }
-        [Reactive] public ReactiveCommand<Unit, Unit> SaveConfigurationCommand { get; set; }
-        [Reactive] public IViewManager ViewManager { get; set; }
+        [Reactive] public partial bool IsBusy { get; set; }
+        [Reactive] public partial string ServerUrl { get; set; }
+        [Reactive] public partial string Token { get; set; }
+        [Reactive] public partial ReactiveCommand<Unit, Unit> CloseCommand { get; set; }
+        [Reactive] public partial ReactiveCommand<Unit, Unit> SaveConfigurationCommand { get; set; }
+        [Reactive] public partial IViewManager ViewManager { get; set; }
 
         private AppRouter _appRouter => (HostScreen as AppRouterScreen)?.View;
         public string UrlPathSegment => "ConfigurationViewModel";

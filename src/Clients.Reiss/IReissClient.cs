@@ -1,0 +1,8 @@
+namespace Clients.Reiss.Interfaces
+{
+    public interface IReissClient
+    {
+        bool IsRegistration();
+        bool Registration();
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Plugin.Sdk.Attributes
+{
+    public class PrecreationAttribute : Attribute
+    {
+    }
+}
