@@ -92,35 +92,32 @@ namespace Plugin.App.Wpf.ViewModels
                 Observable
                     .StartAsync(() => Task.Factory.StartNew(() =>
                     {   
-                        _appRouter?.Dispatcher.Invoke(() =>
+                        try
                         {
-                            try
+                            var conf = new ReissConfiguration
                             {
-                                var conf = new ReissConfiguration
-                                {
-                                    Server = ServerUrl,
-                                    Token = Token,
-                                    OfficeId = _configuration.OfficeId,
-                                    Name = _configuration.Name
-                                };
+                                Server = ServerUrl,
+                                Token = Token,
+                                OfficeId = _configuration.OfficeId,
+                                Name = _configuration.Name
+                            };
                                     
-                                if (IsRegistration(conf))
-                                {
-                                    _configurationService.Save(conf);
-                                    _dialogService.ShowNotification("Настройка завершена успешно".ToUpper(), "Теперь вы можете использовать плагин Reiss", "Хорошо".ToUpper());
-                                    _appRouter?.Close();
-                                }
-                                else
-                                {
-                                    throw new ArgumentException("Не удалось зарегистрировать плагин, необходимо проверить корректность настроек");
-                                }
-                            }
-                            catch (Exception e)
+                            if (IsRegistration(conf))
                             {
-                                _dialogService.ShowNotification("Ошибка".ToUpper(), $"Система Reiss не активирована. Вернитесь на предыдущий шаг и проверьте корректность введенных данных.", "назад".ToUpper());
-                                _logger.Error(e, "При попытке сохранить новые настройки для плагина произошел сбой: {exMessage}", e.Message);
+                                _configurationService.Save(conf);
+                                _appRouter?.Dispatcher.Invoke(() => _dialogService.ShowNotification("Настройка завершена успешно".ToUpper(), "Теперь вы можете использовать плагин Reiss", "Хорошо".ToUpper()));
+                                Close();
                             }
-                        });
+                            else
+                            {
+                                throw new ArgumentException("Не удалось зарегистрировать плагин, необходимо проверить корректность настроек");
+                            }
+                        }
+                        catch (Exception e)
+                        {
+                            _appRouter?.Dispatcher.Invoke(() => _dialogService.ShowNotification("Ошибка".ToUpper(), $"Система Reiss не активирована. Вернитесь на предыдущий шаг и проверьте корректность введенных данных.", "назад".ToUpper()));
+                            _logger.Error(e, "При попытке сохранить новые настройки для плагина произошел сбой: {exMessage}", e.Message);
+                        }
                     }), RxApp.TaskpoolScheduler)
                     .SubscribeOn(RxApp.TaskpoolScheduler)
             );
