@@ -115,7 +115,7 @@ namespace Plugin.App.Wpf.ViewModels
                         }
                         catch (Exception e)
                         {
-                            _appRouter?.Dispatcher.Invoke(() => _dialogService.ShowNotification("Ошибка".ToUpper(), $"Система Reiss не активирована. Вернитесь на предыдущий шаг и проверьте корректность введенных данных.", "назад".ToUpper()));
+                            _appRouter?.Dispatcher.Invoke(() => _dialogService.ShowNotification("Ошибка".ToUpper(), "Система Reiss не активирована. Вернитесь на предыдущий шаг и проверьте корректность введенных данных.", "назад".ToUpper()));
                             _logger.Error(e, "При попытке сохранить новые настройки для плагина произошел сбой: {exMessage}", e.Message);
                         }
                     }), RxApp.TaskpoolScheduler)
